@@ -9,7 +9,6 @@ using UnityEngine;
 using VikingSkills.Services;
 using VikingSkills.Compat;
 using Jotunn.Managers;
-using Jotunn.Utils;
 using VikingLib.SkillSystem;
 
 namespace VikingSkills

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Skills;
+using static Skills;
 using VikingLib.Combat;
 using VikingLib.Stats;
 

@@ -14,7 +14,7 @@ namespace VikingSkills.UI
     /// Constructs glassmorphic runic columns, applies category filters, ensures scroll preservation,
     /// and interfaces with choice overlays and milestone shelves.
     /// </summary>
-    public class PanoramicSkillsDialog : MonoBehaviour
+    public partial class PanoramicSkillsDialog : MonoBehaviour
     {
         public const float FilterBarHeight = 40f; // Slim height
 
