@@ -16,7 +16,7 @@ namespace VikingSkills.Tests
     /// </summary>
     public abstract class PluginTest : IDisposable
     {
-        private readonly string _configFolder = Path.Combine(Path.GetTempPath(), "VikingSkillsTests", Guid.NewGuid().ToString("N"));
+        protected readonly string ConfigFolder = Path.Combine(Path.GetTempPath(), "VikingSkillsTests", Guid.NewGuid().ToString("N"));
         private readonly TextWriter _console = Console.Out;
         protected readonly StringWriter Log = new StringWriter();
         protected readonly ExampleHost Host;
@@ -28,14 +28,14 @@ namespace VikingSkills.Tests
             Console.SetOut(Log);
             Time.time = 0f;
             Game.m_skillGainRate = 1f;
-            Host = ExampleHost.Load(_configFolder, plugins);
+            Host = ExampleHost.Load(ConfigFolder, plugins);
         }
 
         public void Dispose()
         {
             Host.Dispose();
             Console.SetOut(_console);
-            if (Directory.Exists(_configFolder)) Directory.Delete(_configFolder, true);
+            if (Directory.Exists(ConfigFolder)) Directory.Delete(ConfigFolder, true);
         }
 
         /// <summary>The first object of that name under the root, active or not.</summary>
