@@ -20,6 +20,7 @@ namespace VikingSkills.UI
         public const float NodeSize = 22f;
 
         private Action _onRefreshRequested;
+        private PanoramicSkillsDialog _owner;
         private TMP_FontAsset _font;
 
         private Player _player;
@@ -70,6 +71,7 @@ namespace VikingSkills.UI
 
             var drawer = go.AddComponent<SkillTreeDrawerUI>();
             drawer._onRefreshRequested = onRefreshRequested;
+            drawer._owner = parent.GetComponent<PanoramicSkillsDialog>();
             drawer.Build();
             go.SetActive(false);
             return drawer;
@@ -471,24 +473,11 @@ namespace VikingSkills.UI
             return 0;
         }
 
+        /// <summary>Socket tooltips are the owning window's, so both read alike.</summary>
         public void ShowKeystoneTooltip(KeystoneDefinition keystone, int milestone, bool isUnlocked, Vector3 position)
         {
-            if (keystone != null)
-            {
-                _tooltipTitle.text = $"<color=#F59E0B><b>{keystone.Name}</b></color> <size=80%><color=#B8A99A>(Level {milestone} Talent)</color></size>";
-                _tooltipContent.text = $"<color=#F3EBE1>{keystone.Description}</color>\n<size=85%><color=#ECC267>Click socket to modify talent.</color></size>";
-            }
-            else if (isUnlocked)
-            {
-                _tooltipTitle.text = $"<color=#F59E0B><b>Level {milestone} Keystone Socket</b></color>";
-                _tooltipContent.text = "<color=#F3EBE1>Talent slot available!</color>\n<size=85%><color=#ECC267>Click to choose a talent.</color></size>";
-            }
-            else
-            {
-                _tooltipTitle.text = $"<color=#B8A99A>Level {milestone} Keystone Socket</color>";
-                _tooltipContent.text = $"<color=#8C7B6E>Unlocks at Skill Level {milestone}.</color>\n<size=85%><color=#ECC267>Click to preview talents.</color></size>";
-            }
-            ShowTooltipAt(position);
+            HideHoverTooltip();
+            _owner?.ShowKeystoneTooltip(keystone, milestone, isUnlocked, position);
         }
 
         /// <summary>The gains of one level, muted while the level is not reached.</summary>
@@ -509,6 +498,7 @@ namespace VikingSkills.UI
             {
                 _hoverTooltip.SetActive(false);
             }
+            _owner?.HideHoverTooltip();
         }
 
         private void ShowTooltipAt(Vector3 position)

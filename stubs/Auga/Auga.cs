@@ -26,12 +26,9 @@ namespace AugaUnity
     /// <summary>On the skills tab's content; Auga calls UpdateSkills about once a second while the tab shows.</summary>
     public class SkillsPanelController : MonoBehaviour
     {
-        public int UpdateCount;
-
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void UpdateSkills(Player player)
         {
-            UpdateCount++;
         }
     }
 }

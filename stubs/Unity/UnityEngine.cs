@@ -277,9 +277,6 @@ namespace UnityEngine
             parent.Children.Add(this);
         }
 
-        public int GetSiblingIndex() => parent == null ? 0 : parent.Children.IndexOf(this);
-
-        public Transform Find(string childName) => Children.FirstOrDefault(c => c.gameObject.name == childName);
     }
 
     public sealed class RectTransform : Transform
@@ -308,9 +305,7 @@ namespace UnityEngine
 
     public sealed class CanvasGroup : Behaviour
     {
-        public float alpha { get; set; } = 1f;
         public bool blocksRaycasts { get; set; } = true;
-        public bool interactable { get; set; } = true;
     }
 
     public sealed class Canvas : Behaviour
@@ -325,9 +320,6 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static void Log(object message) => Console.WriteLine(message);
-        public static void LogWarning(object message) => Console.WriteLine(message);
-        public static void LogError(object message) => Console.Error.WriteLine(message);
         public static void LogException(Exception e) => Console.Error.WriteLine(e);
     }
 

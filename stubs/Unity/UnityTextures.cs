@@ -4,9 +4,9 @@ using System;
 
 namespace UnityEngine
 {
-    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+    public enum TextureFormat { RGBA32 = 4 }
 
-    public enum FilterMode { Point, Bilinear, Trilinear }
+    public enum FilterMode { Point, Bilinear }
 
     public enum TextureWrapMode { Repeat, Clamp }
 
@@ -37,17 +37,11 @@ namespace UnityEngine
             _pixels = new Color[w * h];
         }
 
-        public void SetPixel(int x, int y, Color color) => _pixels[y * width + x] = color;
-
-        public Color GetPixel(int x, int y) => _pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)];
-
         public void SetPixels(Color[] colors)
         {
             if (colors.Length != _pixels.Length) throw new ArgumentException("Pixel count does not match the texture size.");
             Array.Copy(colors, _pixels, colors.Length);
         }
-
-        public Color[] GetPixels() => (Color[])_pixels.Clone();
 
         public void Apply() { }
     }

@@ -77,14 +77,12 @@ namespace UnityEngine.UI
         public Color highlightedColor { get; set; }
         public Color pressedColor { get; set; }
         public Color selectedColor { get; set; }
-        public Color disabledColor { get; set; }
     }
 
     public class Selectable : MonoBehaviour
     {
         public Graphic targetGraphic { get; set; }
         public ColorBlock colors { get; set; }
-        public bool interactable { get; set; } = true;
     }
 
     public class Button : Selectable
@@ -105,7 +103,6 @@ namespace UnityEngine.UI
         public RectTransform viewport { get; set; }
         public RectTransform content { get; set; }
         public float horizontalNormalizedPosition { get; set; }
-        public float verticalNormalizedPosition { get; set; } = 1f;
     }
 
     public class Mask : MonoBehaviour
@@ -136,12 +133,8 @@ namespace UnityEngine.UI
 
     public class LayoutElement : MonoBehaviour
     {
-        public float minWidth { get; set; } = -1f;
-        public float minHeight { get; set; } = -1f;
         public float preferredWidth { get; set; } = -1f;
         public float preferredHeight { get; set; } = -1f;
-        public float flexibleWidth { get; set; } = -1f;
-        public float flexibleHeight { get; set; } = -1f;
     }
 
     public class ContentSizeFitter : MonoBehaviour
@@ -167,10 +160,6 @@ namespace TMPro
 
     public enum TextWrappingModes { NoWrap, Normal, PreserveWhitespace, PreserveWhitespaceNoWrap }
 
-    public enum TextOverflowModes { Overflow, Ellipsis, Truncate }
-
-    public enum FontStyles { Normal = 0, Bold = 1, Italic = 2 }
-
     public class TMP_FontAsset : Object
     {
         public TMP_FontAsset(string fontName)
@@ -194,11 +183,8 @@ namespace TMPro
         public float fontSizeMin { get; set; }
         public float fontSizeMax { get; set; }
         public TextWrappingModes textWrappingMode { get; set; } = TextWrappingModes.Normal;
-        public TextOverflowModes overflowMode { get; set; }
         public TextAlignmentOptions alignment { get; set; }
         public float lineSpacing { get; set; }
-        public bool richText { get; set; } = true;
-        public FontStyles fontStyle { get; set; }
     }
 
     public class TextMeshProUGUI : TMP_Text { }

@@ -26,9 +26,7 @@ public class Character : MonoBehaviour
     public SEMan GetSEMan() => _seman;
 }
 
-public class Humanoid : Character { }
-
-public class Player : Humanoid
+public class Player : Character
 {
     public static Player m_localPlayer;
 
@@ -236,8 +234,7 @@ public class MessageHud
 {
     public enum MessageType
     {
-        TopLeft = 1,
-        Center = 2
+        TopLeft = 1
     }
 }
 
@@ -292,7 +289,6 @@ public class ItemDrop : MonoBehaviour
 
         public class SharedData
         {
-            public string m_name = string.Empty;
             public Skills.SkillType m_skillType;
             public Sprite[] m_icons = new Sprite[0];
         }

@@ -1,5 +1,4 @@
 using HarmonyLib;
-using VikingLib.SkillSystem;
 using VikingLib.UI.Hub;
 using VikingSkills.Configuration;
 using VikingSkills.UI;
@@ -15,10 +14,10 @@ namespace VikingSkills.Tests
             Assert.Contains("VikingSkills v0.2.0 loaded successfully.", Log.ToString());
             Assert.True(ModConfig.ModEnabled.Value);
             Assert.Equal(SkillLossMode.Percentage, ModConfig.DeathSkillLossMode.Value);
-            Assert.False(VanillaSkillIntegration.VanillaScalingEnabled);
             Assert.IsType<SkillsHubTab>(VikingHubRegistry.GetTab("skills"));
 
-            Host.SpawnPlayer((Skills.SkillType.Axes, 30f));
+            Player player = Host.SpawnPlayer((Skills.SkillType.Axes, 30f));
+            Assert.Equal(0f, player.GetSkills().GetSkillFactor(Skills.SkillType.Axes));
             Host.Inventory.OnOpenSkills();
             Assert.True(PanoramicSkillsDialog.IsOpen);
             Assert.True(Host.Inventory.IsSkillsPanelOpen);

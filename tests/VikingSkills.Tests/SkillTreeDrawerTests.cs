@@ -37,6 +37,10 @@ namespace VikingSkills.Tests
             Assert.Contains("+2.5% Weapon Damage", decade);
             Assert.Contains("+0.5% Weapon Damage", single);
             Assert.Contains("Ready to attune the Level 20 keystone.", Text(Find(Drawer, "LiveStatus")));
+
+            Hover(Find(Drawer, "DrawerSocket_40"));
+            Assert.False(Find(Drawer, "DrawerTooltip").activeSelf);
+            Assert.Contains("Unlocks at Skill Level 40.", Text(Find(Find(Window, "HoverTooltip").transform, "Content")));
         }
 
         [Fact]
