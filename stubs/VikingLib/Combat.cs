@@ -12,9 +12,7 @@ namespace VikingLib.Combat
     public enum DamageFlags
     {
         None = 0,
-        SneakAttack = 1,
-        Critical = 2,
-        Stagger = 4
+        SneakAttack = 1
     }
 
     public class DamageContext
@@ -22,7 +20,6 @@ namespace VikingLib.Combat
         public Character Attacker { get; set; }
         public Character Target { get; set; }
         public DamageFlags Flags { get; set; }
-        public HitData Hit { get; set; }
     }
 
     public static class DamagePipeline
