@@ -228,12 +228,13 @@ namespace VikingSkills.UI
 
             Skills.Skill skill = FindSkill();
             float level = skill != null ? skill.m_level : 0f;
-            Color categoryColor = ModConfig.GetCategoryColor(SkillCategory.GetCategory(skillType));
+            SkillCategoryType category = SkillCategory.GetCategory(skillType);
+            Color categoryColor = ModConfig.GetCategoryColor(category);
 
             _headerIcon.sprite = skill?.m_info?.m_icon;
             _headerName.text = $"<b>{GetLocalizedSkillName(skillType)}</b>";
             _headerName.color = UIHelper.LightText;
-            _headerLevel.text = $"<color=#{ColorUtility.ToHtmlStringRGB(categoryColor)}><b>Lv {Mathf.FloorToInt(level)}</b></color> <color=#B8A99A>{SkillCategory.GetCategoryDisplayName(SkillCategory.GetCategory(skillType))}</color>";
+            _headerLevel.text = $"<color=#{ColorUtility.ToHtmlStringRGB(categoryColor)}><b>Lv {Mathf.FloorToInt(level)}</b></color> <color=#B8A99A>{SkillCategory.GetCategoryDisplayName(category)}</color>";
 
             BuildTimeline(level, categoryColor);
             BuildSockets(level);
