@@ -78,6 +78,11 @@ namespace VikingSkills.Services
 
         private static void HandleDeathPenalty(Player player, SkillCancelEventArgs args)
         {
+            if (!VikingSkills.Configuration.ModConfig.ModEnabled.Value)
+            {
+                return;
+            }
+
             // Cancels the vanilla loss first, so it stays skipped even on the early returns below
             // for no player or mode None.
             args.Cancel = true;

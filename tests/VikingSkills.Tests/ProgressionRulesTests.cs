@@ -99,7 +99,7 @@ namespace VikingSkills.Tests
         }
 
         [Fact]
-        public void DeathModesNoneAndFlatLevelsWithAndWithoutTheFloor()
+        public void DeathModesNoneAndFlatLevelsWithAndWithoutTheFloorAndModOffLeavesTheGamesLoss()
         {
             ModConfig.DeathSkillLossMode.Value = SkillLossMode.None;
             _player.OnDeath();
@@ -115,6 +115,10 @@ namespace VikingSkills.Tests
             ModConfig.ProtectUnlockedMilestones.Value = false;
             _player.OnDeath();
             Assert.Equal(35f, Level(Skills.SkillType.Swords));
+
+            ModConfig.ModEnabled.Value = false;
+            _player.OnDeath();
+            Assert.Equal(33.25f, Level(Skills.SkillType.Swords), 3);
         }
     }
 }
