@@ -55,7 +55,7 @@ namespace VikingSkills.Tests
             Choose(Skills.SkillType.Swords, 100, "sword_100_apex");
             Choose(Skills.SkillType.Jump, 40, "jump_40_fall");
             Choose(Skills.SkillType.Jump, 60, "jump_60_fall");
-            _player.m_customData[KeystoneManager.GetKey(Skills.SkillType.Axes, 60)] = "axe_60_kill";
+            Choose(Skills.SkillType.Axes, 60, "axe_60_kill");
             _player.GetSkills().GetSkill(Skills.SkillType.Axes).m_level = 60f;
             KeystoneStatAdapter.SyncPlayer(_player);
 
