@@ -206,7 +206,7 @@ namespace VikingSkills.UI
             _subLevelFill.fillOrigin = (int)Image.OriginHorizontal.Left;
             // The fraction is clamped so a value outside 0 to 1 cannot overfill or invert the bar.
             _subLevelFill.fillAmount = Mathf.Clamp01(skill.GetLevelPercentage());
-            _subLevelFill.color = UIHelper.BrightBlueConduit;
+            _subLevelFill.color = UIHelper.AmberGoldConduit;
 
             // --- 8. Structural Black Conduit Track Rail ---
             GameObject trackObj = new GameObject("ConduitTrack", typeof(RectTransform), typeof(Image));
@@ -222,7 +222,7 @@ namespace VikingSkills.UI
             trackImg.type = Image.Type.Sliced;
             trackImg.color = new Color(0.08f, 0.06f, 0.05f, 0.95f);
 
-            // --- 9. Bright Blue Fill Core of Conduit Track ---
+            // --- 9. Amber Fill Core of Conduit Track ---
             GameObject fillObj = new GameObject("ConduitFill", typeof(RectTransform), typeof(Image));
             fillObj.transform.SetParent(trackObj.transform, false);
             var fillRt = fillObj.GetComponent<RectTransform>();
@@ -238,7 +238,7 @@ namespace VikingSkills.UI
             // Levels are treated as running from 0 to 100, so a level of 45 fills 45% of the rail,
             // and anything above 100 shows as full.
             _fillImage.fillAmount = Mathf.Clamp01(SkillLevel / 100f);
-            _fillImage.color = UIHelper.BrightBlueConduit;
+            _fillImage.color = UIHelper.AmberGoldConduit;
 
             // --- 10. Active Passives Interior Canvas box ---
             GameObject bonusBoxObj = new GameObject("BonusBox", typeof(RectTransform), typeof(Image));

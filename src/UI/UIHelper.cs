@@ -24,12 +24,6 @@ namespace VikingSkills.UI
 
         public static readonly Color AmberGoldConduit = new Color(0.96f, 0.68f, 0.20f, 1.0f);
         public static readonly Color AmberGoldGlow = new Color(1.0f, 0.82f, 0.35f, 0.95f);
-        /// <summary>
-        /// The blue names are aliases of the amber colours, so conduits drawn with either set look
-        /// the same.
-        /// </summary>
-        public static readonly Color BrightBlueConduit = AmberGoldConduit;
-        public static readonly Color BrightBlueGlow = AmberGoldGlow;
         public static readonly Color GoldAccent = new Color(0.95f, 0.78f, 0.35f, 1.0f);
         public static readonly Color MutedText = new Color(0.72f, 0.66f, 0.58f, 1.0f);
         public static readonly Color LightText = new Color(0.95f, 0.92f, 0.88f, 1.0f);
