@@ -37,10 +37,10 @@ namespace VikingSkills.Services
             if (_initialized) return;
             _initialized = true;
 
-            // 0. Register keystone status effects on startup
+            // Register keystone status effects on startup
             VikingSkillsStatusEffects.Init();
 
-            // 1. Listen for dynamic state changes to keep the player's keystone modifiers up to date
+            // Listen for dynamic state changes to keep the player's keystone modifiers up to date
             KeystoneManager.OnKeystonesChanged += () =>
             {
                 // Keystone changes carry no player argument, so only the local player is resynced.
@@ -60,7 +60,7 @@ namespace VikingSkills.Services
                 }
             };
 
-            // 2. Event hooks for on-kill effects
+            // Event hooks for on-kill effects
             DamagePipeline.OnKill += (attacker, victim, ctx) =>
             {
                 // Procs fire only for the local player, so each client applies its own player's
@@ -81,7 +81,7 @@ namespace VikingSkills.Services
                 }
             };
 
-            // 3. Event hooks for on-parry effects
+            // Event hooks for on-parry effects
             DamagePipeline.OnParry += (defender, attacker, hit) =>
             {
                 if (defender is Player player && player == Player.m_localPlayer)
@@ -94,7 +94,7 @@ namespace VikingSkills.Services
                 }
             };
 
-            // 4. Event hooks for on-dodge effects
+            // Event hooks for on-dodge effects
             DamagePipeline.OnDodge += (defender, attacker, hit) =>
             {
                 if (defender is Player player && player == Player.m_localPlayer)
@@ -125,7 +125,7 @@ namespace VikingSkills.Services
                 }
             };
 
-            // 5. Event hooks for on-crit effects
+            // Event hooks for on-crit effects
             DamagePipeline.OnCriticalHit += (attacker, target, ctx) =>
             {
                 if (attacker is Player player && player == Player.m_localPlayer)
@@ -145,7 +145,7 @@ namespace VikingSkills.Services
                 }
             };
 
-            // 6. Event hooks for on-stagger effects
+            // Event hooks for on-stagger effects
             DamagePipeline.OnCauseStagger += (attacker, target, ctx) =>
             {
                 if (attacker is Player player && player == Player.m_localPlayer)
@@ -158,7 +158,7 @@ namespace VikingSkills.Services
                 }
             };
 
-            // 7. Event hooks for on-hit taken effects
+            // Event hooks for on-hit taken effects
             DamagePipeline.OnHitTaken += (ctx) =>
             {
                 if (ctx.Target is Player player && player == Player.m_localPlayer)
@@ -185,7 +185,7 @@ namespace VikingSkills.Services
                 }
             };
 
-            // 8. Register global tooltip line provider listing the active special keystones for an item's skill
+            // Register global tooltip line provider listing the active special keystones for an item's skill
             TooltipEngine.RegisterLineProvider((ItemDrop.ItemData item, Player player) =>
             {
                 // Returning null rather than an empty list means the provider contributes nothing
@@ -213,7 +213,7 @@ namespace VikingSkills.Services
                 return lines;
             }, 10);
 
-            // 9. Register custom category to character sheet glossary panel
+            // Register custom category to character sheet glossary panel
             CharacterStatsGlossaryPanel.RegisterCustomCategory("Socketed Runic Keystones", (player) =>
             {
                 var entries = new List<string>();

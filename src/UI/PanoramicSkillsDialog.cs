@@ -276,7 +276,7 @@ namespace VikingSkills.UI
             var font = UIHelper.GetValheimFont();
             var whiteSprite = UIHelper.GetWhiteSprite();
 
-            // 1. Slim Tab-Beside Filter Bar
+            // Slim Tab-Beside Filter Bar
             var filterBarGo = new GameObject("FilterBar", typeof(RectTransform), typeof(Image));
             filterBarGo.transform.SetParent(transform, false);
             var barRect = filterBarGo.GetComponent<RectTransform>();
@@ -333,7 +333,7 @@ namespace VikingSkills.UI
             CreateFilterButton(filterRowGo.transform, font, whiteSprite, "MOBILITY", SkillCategoryType.Mobility);
             CreateFilterButton(filterRowGo.transform, font, whiteSprite, "RESOURCES", SkillCategoryType.Resources);
 
-            // 2. Horizontal ScrollRect below filter bar
+            // Horizontal ScrollRect below filter bar
             var scrollGo = new GameObject("ScrollView", typeof(RectTransform), typeof(ScrollRect));
             scrollGo.transform.SetParent(transform, false);
             var scrollRectComp = scrollGo.GetComponent<ScrollRect>();
@@ -352,7 +352,7 @@ namespace VikingSkills.UI
             _scrollRect.movementType = ScrollRect.MovementType.Clamped;
             _scrollRect.scrollSensitivity = 25f;
 
-            // 3. Viewport with RectMask2D
+            // Viewport with RectMask2D
             var viewportGo = new GameObject("Viewport", typeof(RectTransform), typeof(RectMask2D));
             viewportGo.transform.SetParent(scrollGo.transform, false);
             var viewportRect = viewportGo.GetComponent<RectTransform>();
@@ -362,7 +362,7 @@ namespace VikingSkills.UI
             viewportRect.offsetMax = Vector2.zero;
             _scrollRect.viewport = viewportRect;
 
-            // 4. Content Panel (Fixed Widths via custom layout override)
+            // Content Panel (Fixed Widths via custom layout override)
             var contentGo = new GameObject("Content", typeof(RectTransform), typeof(HorizontalLayoutGroup));
             contentGo.transform.SetParent(viewportGo.transform, false);
             _contentTransform = contentGo.GetComponent<RectTransform>();
@@ -389,7 +389,7 @@ namespace VikingSkills.UI
 
             _scrollRect.content = _contentTransform;
 
-            // 5. Side Drawer & Action DOCK Bar
+            // Side Drawer & Action DOCK Bar
             _drawer = SkillTreeDrawerUI.Create(transform, onRefreshRequested: () => {
                 if (_cachedPlayer != null)
                 {
@@ -397,7 +397,7 @@ namespace VikingSkills.UI
                 }
             });
 
-            // 6. Keystone Hover Tooltip Panel
+            // Keystone Hover Tooltip Panel
             BuildHoverTooltip(transform, font);
         }
 
@@ -672,7 +672,7 @@ namespace VikingSkills.UI
 
             TMP_FontAsset font = UIHelper.GetValheimFont();
 
-            // 1. Discover trained skills (Level > 0 or Accumulator > 0)
+            // Discover trained skills (Level > 0 or Accumulator > 0)
             var trainedSkills = skills.GetSkillList()
                 .Where(s => s.m_level > 0f || s.m_accumulator > 0f)
                 .ToList();
@@ -736,14 +736,14 @@ namespace VikingSkills.UI
                 .ThenBy(s => s.m_info.m_skill.ToString())
                 .ToList();
 
-            // 2. Generate and inject Rune Columns
+            // Generate and inject Rune Columns
             foreach (var skill in filteredSkills)
             {
                 var column = RuneColumnUI.Create(_contentTransform, player, skill, font);
                 _activeColumns.Add(column);
             }
 
-            // 3. Compute total width of Content container and parent offsets
+            // Compute total width of Content container and parent offsets
             UpdateContentLayout(filteredSkills.Count, savedScroll);
             _hasPopulated = true;
             // The signature is taken last because Populate may have reset the filter above, and

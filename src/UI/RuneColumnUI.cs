@@ -64,7 +64,7 @@ namespace VikingSkills.UI
             Category = SkillCategory.GetCategory(SkillType);
             _categoryColor = ModConfig.GetCategoryColor(Category);
 
-            // --- 1. Soft Drop Shadow ---
+            // --- Soft Drop Shadow ---
             GameObject shadow = new GameObject("Shadow", typeof(RectTransform), typeof(Image));
             shadow.transform.SetParent(transform, false);
             var shadowRt = shadow.GetComponent<RectTransform>();
@@ -79,7 +79,7 @@ namespace VikingSkills.UI
             shadowImg.type = Image.Type.Sliced;
             shadowImg.color = new Color(0f, 0f, 0f, 0.70f);
 
-            // --- 2. Premium Glass Card Background ---
+            // --- Premium Glass Card Background ---
             GameObject bg = new GameObject("GlassCard", typeof(RectTransform), typeof(Image));
             bg.transform.SetParent(transform, false);
             var bgRt = bg.GetComponent<RectTransform>();
@@ -93,7 +93,7 @@ namespace VikingSkills.UI
             _cardBg.type = Image.Type.Sliced;
             _cardBg.color = new Color(1f, 1f, 1f, 1f);
 
-            // --- 3. Ambient Glow (Soft aura in category color behind icon) ---
+            // --- Ambient Glow (Soft aura in category color behind icon) ---
             GameObject glowObj = new GameObject("AmbientGlow", typeof(RectTransform), typeof(Image));
             // The glow is a child of the card, so it is drawn above the card but below the
             // elements added later.
@@ -108,7 +108,7 @@ namespace VikingSkills.UI
             _ambientGlow.sprite = UIHelper.GetRadialGlow();
             _ambientGlow.color = new Color(_categoryColor.r, _categoryColor.g, _categoryColor.b, 0.22f);
 
-            // --- 4. Deep Black Node Backing Circle under the icon ---
+            // --- Deep Black Node Backing Circle under the icon ---
             GameObject bgCircle = new GameObject("IconBackdrop", typeof(RectTransform), typeof(Image));
             // The backdrop is parented to the column, not to the card, so it is drawn after the
             // card and the glow.
@@ -123,7 +123,7 @@ namespace VikingSkills.UI
             circleImg.sprite = UIHelper.GetNodeCircle();
             circleImg.color = new Color(0.14f, 0.10f, 0.08f, 0.95f);
 
-            // --- 5. Skill Icon (Clean Native High-Contrast) ---
+            // --- Skill Icon (Clean Native High-Contrast) ---
             GameObject iconObj = new GameObject("SkillIcon", typeof(RectTransform), typeof(Image));
             iconObj.transform.SetParent(bgCircle.transform, false);
             var iconRt = iconObj.GetComponent<RectTransform>();
@@ -137,7 +137,7 @@ namespace VikingSkills.UI
             iconImg.sprite = skill.m_info.m_icon;
             iconImg.preserveAspect = true;
 
-            // --- 6. Skill Name ---
+            // --- Skill Name ---
             GameObject nameObj = new GameObject("SkillName", typeof(RectTransform), typeof(TextMeshProUGUI));
             nameObj.transform.SetParent(transform, false);
             var nameRt = nameObj.GetComponent<RectTransform>();
@@ -161,7 +161,7 @@ namespace VikingSkills.UI
             nameText.alignment = TextAlignmentOptions.Center;
             nameText.color = UIHelper.LightText;
 
-            // --- 7. Level Text ---
+            // --- Level Text ---
             GameObject lvlObj = new GameObject("LevelText", typeof(RectTransform), typeof(TextMeshProUGUI));
             lvlObj.transform.SetParent(transform, false);
             var lvlRt = lvlObj.GetComponent<RectTransform>();
@@ -178,7 +178,7 @@ namespace VikingSkills.UI
             // shows the fraction.
             _levelText.text = $"<color=#{ColorUtility.ToHtmlStringRGB(_categoryColor)}><b>Lv. {Mathf.FloorToInt(SkillLevel)}</b></color>";
 
-            // --- 7.5. Sub-Level Progress Bar (progress towards the next level) ---
+            // --- Sub-Level Progress Bar (progress towards the next level) ---
             GameObject subLevelBarBg = new GameObject("SubLevelTrack", typeof(RectTransform), typeof(Image));
             subLevelBarBg.transform.SetParent(transform, false);
             var subBgRt = subLevelBarBg.GetComponent<RectTransform>();
@@ -208,7 +208,7 @@ namespace VikingSkills.UI
             _subLevelFill.fillAmount = Mathf.Clamp01(skill.GetLevelPercentage());
             _subLevelFill.color = UIHelper.AmberGoldConduit;
 
-            // --- 8. Structural Black Conduit Track Rail ---
+            // --- Structural Black Conduit Track Rail ---
             GameObject trackObj = new GameObject("ConduitTrack", typeof(RectTransform), typeof(Image));
             trackObj.transform.SetParent(transform, false);
             var trackRt = trackObj.GetComponent<RectTransform>();
@@ -222,7 +222,7 @@ namespace VikingSkills.UI
             trackImg.type = Image.Type.Sliced;
             trackImg.color = new Color(0.08f, 0.06f, 0.05f, 0.95f);
 
-            // --- 9. Amber Fill Core of Conduit Track ---
+            // --- Amber Fill Core of Conduit Track ---
             GameObject fillObj = new GameObject("ConduitFill", typeof(RectTransform), typeof(Image));
             fillObj.transform.SetParent(trackObj.transform, false);
             var fillRt = fillObj.GetComponent<RectTransform>();
@@ -240,7 +240,7 @@ namespace VikingSkills.UI
             _fillImage.fillAmount = Mathf.Clamp01(SkillLevel / 100f);
             _fillImage.color = UIHelper.AmberGoldConduit;
 
-            // --- 10. Active Passives Interior Canvas box ---
+            // --- Active Passives Interior Canvas box ---
             GameObject bonusBoxObj = new GameObject("BonusBox", typeof(RectTransform), typeof(Image));
             bonusBoxObj.transform.SetParent(transform, false);
             var bonusBoxRt = bonusBoxObj.GetComponent<RectTransform>();
@@ -283,7 +283,7 @@ namespace VikingSkills.UI
             CreateBottomKeystoneSocket(socketsContainer.transform, fontToUse, 80);
             CreateBottomKeystoneSocket(socketsContainer.transform, fontToUse, 100);
 
-            // 11. Dynamic Bonuses Title
+            // Dynamic Bonuses Title
             GameObject bonusTitleObj = new GameObject("BonusTitle", typeof(RectTransform), typeof(TextMeshProUGUI));
             bonusTitleObj.transform.SetParent(bonusBoxObj.transform, false);
             var bonusTitleRt = bonusTitleObj.GetComponent<RectTransform>();
@@ -299,7 +299,7 @@ namespace VikingSkills.UI
             bTitleText.fontSize = 10f;
             bTitleText.alignment = TextAlignmentOptions.Center;
 
-            // 12. Dynamic Bonuses Labels and Values (ultra-compact fit inside Active Passives)
+            // Dynamic Bonuses Labels and Values (ultra-compact fit inside Active Passives)
             GameObject bonusLabelsObj = new GameObject("BonusesLabels", typeof(RectTransform), typeof(TextMeshProUGUI));
             bonusLabelsObj.transform.SetParent(bonusBoxObj.transform, false);
             var bonusLabelsRt = bonusLabelsObj.GetComponent<RectTransform>();
@@ -356,7 +356,7 @@ namespace VikingSkills.UI
             borderImg.sprite = UIHelper.GetSocketRing();
             borderImg.color = isUnlocked ? (selectedKeystone != null ? UIHelper.GoldAccent : new Color(0.95f, 0.80f, 0.45f, 1f)) : new Color(0.45f, 0.35f, 0.25f, 0.6f);
 
-            // 1. Milestone number label inside the top edge
+            // Milestone number label inside the top edge
             GameObject numObj = new GameObject("Num", typeof(RectTransform), typeof(TextMeshProUGUI));
             numObj.transform.SetParent(socketObj.transform, false);
             var numRt = numObj.GetComponent<RectTransform>();
@@ -374,7 +374,7 @@ namespace VikingSkills.UI
             numText.alignment = TextAlignmentOptions.Center;
             numText.color = isUnlocked ? (selectedKeystone != null ? UIHelper.GoldAccent : UIHelper.AmberGoldGlow) : UIHelper.MutedParchment;
 
-            // 2. Clean circular mask layout for the keystone image
+            // Clean circular mask layout for the keystone image
             GameObject maskObj = new GameObject("IconMask", typeof(RectTransform), typeof(Image), typeof(Mask));
             maskObj.transform.SetParent(socketObj.transform, false);
             var maskRt = maskObj.GetComponent<RectTransform>();
@@ -390,7 +390,7 @@ namespace VikingSkills.UI
             // The mask sprite only clips the icon to a circle and is not drawn.
             mask.showMaskGraphic = false;
 
-            // 3. Keystone image inside mask, perfectly scaled with preserveAspect
+            // Keystone image inside mask, perfectly scaled with preserveAspect
             GameObject iconObj = new GameObject("Icon", typeof(RectTransform), typeof(Image));
             iconObj.transform.SetParent(maskObj.transform, false);
             var iconRt = iconObj.GetComponent<RectTransform>();
