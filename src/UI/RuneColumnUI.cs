@@ -419,11 +419,8 @@ namespace VikingSkills.UI
                 iconImg.color = new Color(0.4f, 0.3f, 0.2f, 0.45f);
             }
 
-            // The milestone goes into its own local so the click handler opens the tree at the
-            // milestone this socket was built for.
-            int mCaptured = milestone;
             socketObj.GetComponent<Button>().onClick.AddListener(() => {
-                PanoramicSkillsDialog.OpenSkillTreeWithShelf(SkillType, mCaptured);
+                PanoramicSkillsDialog.OpenSkillTreeWithShelf(SkillType, milestone);
                 UIHelper.PlaySfx("sfx_gui_button");
             });
 

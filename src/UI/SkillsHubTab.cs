@@ -282,13 +282,6 @@ namespace VikingSkills.UI
                     bool isEquipped = selected != null && string.Equals(selected.Id, ks.Id, StringComparison.Ordinal);
 
                     string badge = isEquipped ? "Equipped" : (isUnlocked ? $"Lv {milestone} • Select" : $"Lv {milestone}");
-                    // These copies fix each tile's values at build time. The click handler uses
-                    // capturedEquipped to choose its message, and the rebuild after a successful
-                    // click refreshes them.
-                    string capturedKid = ks.Id;
-                    string capturedKname = ks.Name;
-                    bool capturedUnlocked = isUnlocked;
-                    bool capturedEquipped = isEquipped;
 
                     var tileCard = new SelectableCardNode
                     {
@@ -299,7 +292,7 @@ namespace VikingSkills.UI
                         IsSelected = isEquipped,
                         IsDimmed = !isUnlocked,
                         MinHeight = 84f,
-                        OnClick = () => HandleKeystoneClick(player, skillType, milestone, capturedKid, capturedKname, capturedUnlocked, capturedEquipped, ctx)
+                        OnClick = () => HandleKeystoneClick(player, skillType, milestone, ks.Id, ks.Name, isUnlocked, isEquipped, ctx)
                     };
                     tileCard.Children.Add(new TextNode(ks.Description, TextStyle.Info, TextAlign.Left));
                     tileNodes.Add(tileCard);
