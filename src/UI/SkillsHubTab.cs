@@ -360,9 +360,9 @@ namespace VikingSkills.UI
             {
                 UIHelper.PlaySfx("sfx_gui_craftitem_forge_end");
                 // A missing config entry counts as disabled.
-                bool isGroundedOnly = ModConfig.EnableHearthsideAttunement != null && ModConfig.EnableHearthsideAttunement.Value;
-                string verb = isGroundedOnly ? $"Attuned {keystoneName} at the hearth" : $"Attuned {keystoneName}";
-                player.Message(MessageHud.MessageType.TopLeft, verb);
+                bool atHearth = ModConfig.EnableHearthsideAttunement != null && ModConfig.EnableHearthsideAttunement.Value;
+                string message = atHearth ? $"Attuned {keystoneName} at the hearth" : $"Attuned {keystoneName}";
+                player.Message(MessageHud.MessageType.TopLeft, message);
             }
             ctx.RequestRebuild();
         }
