@@ -755,12 +755,12 @@ namespace VikingSkills.UI
         {
             if (_contentTransform == null || _scrollRect == null) return;
 
-            float columnWidth = 340f;
+            float columnWidth = RuneColumnUI.ColumnWidth;
             float spacing = 18f;
             // The width sum assumes 340-wide columns, the 18 spacing and the 20 + 20 padding set
             // on the content layout group, so all of these change together. Three columns need
             // 3×340 + 2×18 + 40 = 1096.
-            float sidePaddingTotal = FilterBarHeight; // Horizontal padding (20 left + 20 right)
+            float sidePaddingTotal = 40f; // Horizontal padding (20 left + 20 right)
 
             // Compute exact content width
             float requiredWidth = columnCount > 0
@@ -776,7 +776,8 @@ namespace VikingSkills.UI
             else
             {
                 // Fallback when the viewport has not been laid out yet
-                viewportWidth = Screen.width - FilterBarHeight;
+                // (the screen less the scroll view's 20 + 20 side margins)
+                viewportWidth = Screen.width - 40f;
             }
 
             // When everything fits, the content stretches to the viewport and the layout group's
