@@ -336,8 +336,6 @@ namespace VikingSkills.UI
             // Horizontal ScrollRect below filter bar
             var scrollGo = new GameObject("ScrollView", typeof(RectTransform), typeof(ScrollRect));
             scrollGo.transform.SetParent(transform, false);
-            var scrollRectComp = scrollGo.GetComponent<ScrollRect>();
-            
             var scrollRectTransform = scrollGo.GetComponent<RectTransform>();
             scrollRectTransform.anchorMin = new Vector2(0f, 0f);
             scrollRectTransform.anchorMax = new Vector2(1f, 1f);
@@ -346,7 +344,7 @@ namespace VikingSkills.UI
             // The top margin is the 40 px filter bar plus a 6 px gap.
             scrollRectTransform.offsetMax = new Vector2(-20f, -46f); // Right / Top margins
 
-            _scrollRect = scrollRectComp;
+            _scrollRect = scrollGo.GetComponent<ScrollRect>();
             _scrollRect.horizontal = true;
             _scrollRect.vertical = false;
             _scrollRect.movementType = ScrollRect.MovementType.Clamped;
@@ -811,8 +809,7 @@ namespace VikingSkills.UI
                 // Otherwise the normalized position would be applied against the old bounds.
                 Canvas.ForceUpdateCanvases();
                 // A saved value outside 0–1 is clamped, and 0 shows the leftmost column.
-                float normalized = Mathf.Clamp01(targetScrollPos);
-                _scrollRect.horizontalNormalizedPosition = normalized;
+                _scrollRect.horizontalNormalizedPosition = Mathf.Clamp01(targetScrollPos);
             }
         }
 
