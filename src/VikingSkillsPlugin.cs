@@ -99,7 +99,7 @@ namespace VikingSkills
             }
             else
             {
-                VikingHubRegistry.UnregisterTab("skills");
+                VikingHubRegistry.UnregisterTab(SkillsHubTab.TabId);
             }
         }
 
@@ -124,7 +124,7 @@ namespace VikingSkills
                 ModConfig.ModEnabled.SettingChanged -= OnModEnabledChanged;
             }
             // Unregistered regardless of ModEnabled, so the hub never keeps this tab after unload.
-            VikingHubRegistry.UnregisterTab("skills");
+            VikingHubRegistry.UnregisterTab(SkillsHubTab.TabId);
             _harmony?.UnpatchSelf();
         }
     }
