@@ -113,12 +113,12 @@ namespace VikingSkills.Keystones
 
             if (!string.IsNullOrEmpty(keystone.IconName))
             {
-                Sprite explicit_ = LoadSprite(keystone.IconName);
-                if (explicit_ != null) return explicit_;
+                Sprite namedIcon = LoadSprite(keystone.IconName);
+                if (namedIcon != null) return namedIcon;
             }
 
-            Sprite tracker = LoadSprite(GetPredictableIconPath(keystone.SkillType, keystone.MilestoneLevel, keystone.SlotIndex));
-            if (tracker != null) return tracker;
+            Sprite predictableIcon = LoadSprite(GetPredictableIconPath(keystone.SkillType, keystone.MilestoneLevel, keystone.SlotIndex));
+            if (predictableIcon != null) return predictableIcon;
 
             if (!string.IsNullOrEmpty(keystone.IconPrefab) && ObjectDB.instance != null)
             {
