@@ -4,6 +4,7 @@ using UnityEngine;
 using VikingLib.SkillSystem;
 using VikingSkills.Configuration;
 using VikingSkills.Data;
+using VikingSkills.Keystones;
 
 namespace VikingSkills.Services
 {
@@ -31,7 +32,7 @@ namespace VikingSkills.Services
 
         private static void HandleRaiseSkill(Character character, Skills.SkillType skillType, SkillRaiseEventArgs args)
         {
-            if (!VikingSkills.Configuration.ModConfig.ModEnabled.Value || skillType == Skills.SkillType.None)
+            if (!ModConfig.ModEnabled.Value || skillType == Skills.SkillType.None)
             {
                 return;
             }
@@ -44,7 +45,7 @@ namespace VikingSkills.Services
 
         public static float CalculateSkillGainMultiplier(Skills.SkillType skillType)
         {
-            float globalMultiplier = VikingSkills.Configuration.ModConfig.GlobalSkillGainMultiplier?.Value ?? 1f;
+            float globalMultiplier = ModConfig.GlobalSkillGainMultiplier?.Value ?? 1f;
             float categoryMultiplier = GetCategoryMultiplier(skillType);
             // The product is floored at 0.0001, so a zero or negative setting still leaves a tiny
             // gain. Example: global 2 × category 1.5 = 3, and with a game rate of 1.5 this returns
@@ -67,18 +68,18 @@ namespace VikingSkills.Services
 
             return category switch
             {
-                SkillCategoryType.Weapons => VikingSkills.Configuration.ModConfig.WeaponsGainMultiplier?.Value ?? 1f,
-                SkillCategoryType.Defense => VikingSkills.Configuration.ModConfig.DefenseGainMultiplier?.Value ?? 1f,
-                SkillCategoryType.Magic => VikingSkills.Configuration.ModConfig.MagicGainMultiplier?.Value ?? 1f,
-                SkillCategoryType.Mobility => VikingSkills.Configuration.ModConfig.MobilityGainMultiplier?.Value ?? 1f,
-                SkillCategoryType.Resources => VikingSkills.Configuration.ModConfig.ResourcesGainMultiplier?.Value ?? 1f,
+                SkillCategoryType.Weapons => ModConfig.WeaponsGainMultiplier?.Value ?? 1f,
+                SkillCategoryType.Defense => ModConfig.DefenseGainMultiplier?.Value ?? 1f,
+                SkillCategoryType.Magic => ModConfig.MagicGainMultiplier?.Value ?? 1f,
+                SkillCategoryType.Mobility => ModConfig.MobilityGainMultiplier?.Value ?? 1f,
+                SkillCategoryType.Resources => ModConfig.ResourcesGainMultiplier?.Value ?? 1f,
                 _ => 1f
             };
         }
 
         private static void HandleDeathPenalty(Player player, SkillCancelEventArgs args)
         {
-            if (!VikingSkills.Configuration.ModConfig.ModEnabled.Value)
+            if (!ModConfig.ModEnabled.Value)
             {
                 return;
             }
@@ -93,15 +94,15 @@ namespace VikingSkills.Services
                 return;
             }
 
-            SkillLossMode mode = VikingSkills.Configuration.ModConfig.DeathSkillLossMode.Value;
+            SkillLossMode mode = ModConfig.DeathSkillLossMode.Value;
             if (mode == SkillLossMode.None)
             {
                 return;
             }
 
-            float skillLossPercent = Mathf.Clamp01(VikingSkills.Configuration.ModConfig.DeathSkillLossPercent.Value);
-            float skillLossFlat = Mathf.Max(0f, VikingSkills.Configuration.ModConfig.DeathSkillLossFlatLevels.Value);
-            bool protectMilestones = VikingSkills.Configuration.ModConfig.ProtectUnlockedMilestones.Value;
+            float skillLossPercent = Mathf.Clamp01(ModConfig.DeathSkillLossPercent.Value);
+            float skillLossFlat = Mathf.Max(0f, ModConfig.DeathSkillLossFlatLevels.Value);
+            bool protectMilestones = ModConfig.ProtectUnlockedMilestones.Value;
 
             bool changedAnySkill = false;
             foreach (Skills.Skill skill in skills.GetSkillList())
@@ -162,7 +163,7 @@ namespace VikingSkills.Services
         public static float GetMilestoneFloor(float currentLevel)
         {
             float floor = 0f;
-            foreach (int level in VikingSkills.Keystones.KeystoneRegistry.Milestones)
+            foreach (int level in KeystoneRegistry.Milestones)
             {
                 if (currentLevel >= level)
                 {
