@@ -268,7 +268,7 @@ namespace VikingSkills.Services
             if (player == null || !ModConfig.ModEnabled.Value) return;
 
             var allModifiers = new List<StatModifier>(64);
-            var skills = ((Character)player).GetSkills();
+            var skills = player.GetSkills();
             if (skills == null) return;
 
             var skillDefList = skills.GetSkillList();
