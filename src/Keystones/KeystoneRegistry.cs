@@ -204,7 +204,7 @@ namespace VikingSkills.Keystones
                 (CharacterStatType.SpearStaminaUseBonus, 0.15f, ModifierTier.Tier1)));
             Register(KeystoneDefinition.Stat("spear_100_speed", SkillType.Spears, 100, 1, "Lightning Flurry", "Increases attack speed across all weapons by 8%.", "ᚾ", CharacterStatType.MeleeAttackSpeed, 0.08f));
             
-            // Knifes (2)
+            // Knives (2)
             Register(KeystoneDefinition.Stat("knife_20_eff", SkillType.Knives, 20, 0, "Silent Grip", "Reduces knife stamina drain by 12%.", "ᚠ", CharacterStatType.KnifeStaminaUseBonus, 0.12f));
             Register(KeystoneDefinition.Stat("knife_20_sneak", SkillType.Knives, 20, 1, "Backstab Stalker", "Increases sneak ambush damage by 10%.", "ᚢ", CharacterStatType.SneakDamageBonus, 0.1f));
             Register(KeystoneDefinition.MultiStat("knife_40_crouch", SkillType.Knives, 40, 0, "Prowler's Stride", "Increases crouch movement speed by 15% and knife damage by 4%.", "ᚦ",

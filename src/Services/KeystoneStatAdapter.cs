@@ -130,14 +130,14 @@ namespace VikingSkills.Services
             {
                 if (attacker is Player player && player == Player.m_localPlayer)
                 {
-                    // sword-40 Hemorrhage
+                    // sword-40 Severing Gash
                     if (KeystoneManager.HasKeystone(player, "sword_40_bleed"))
                     {
                         // Both bleed keystones may be active at once, in which case both calls run
                         // on the same crit.
                         DamagePipeline.ApplyOnHitStatus(attacker, target, "SE_Bleed", 25f, 10f);
                     }
-                    // crossbow-40 Puncturing Shots
+                    // crossbow-40 Barbed Quarrel
                     if (KeystoneManager.HasKeystone(player, "crossbow_40_bleed"))
                     {
                         DamagePipeline.ApplyOnHitStatus(attacker, target, "SE_Bleed", 20f, 8f);
@@ -150,7 +150,7 @@ namespace VikingSkills.Services
             {
                 if (attacker is Player player && player == Player.m_localPlayer)
                 {
-                    // club-40 Shatter
+                    // club-40 Concussive Sunder
                     if (KeystoneManager.HasKeystone(player, "club_40_sunder"))
                     {
                         DamagePipeline.ApplyOnHitStatus(attacker, target, "SE_Vulnerable", 0.10f, 6f);

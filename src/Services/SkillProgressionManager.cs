@@ -130,8 +130,8 @@ namespace VikingSkills.Services
                 float newLevel = oldLevel - lossLevels;
                 if (protectMilestones)
                 {
-                    // With milestones 25 and 50, a level 37 skill losing 50% would drop to 18.5
-                    // but is held at 25.
+                    // With milestones 20 and 40, a level 37 skill losing 50% would drop to 18.5
+                    // but is held at 20.
                     newLevel = Mathf.Max(GetMilestoneFloor(oldLevel), newLevel);
                 }
 
