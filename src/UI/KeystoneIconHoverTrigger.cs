@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
-using VikingSkills;
 using VikingSkills.Keystones;
 
 namespace VikingSkills.UI

@@ -242,8 +242,8 @@ namespace VikingSkills.UI
 
                     var type = skill.m_info.m_skill;
                     hash = (hash * 31) + (int)type;
-                    hash = (hash * 31) + UnityEngine.Mathf.RoundToInt(skill.m_level * 100f);
-                    hash = (hash * 31) + UnityEngine.Mathf.RoundToInt(skill.GetLevelPercentage() * 1000f);
+                    hash = (hash * 31) + Mathf.RoundToInt(skill.m_level * 100f);
+                    hash = (hash * 31) + Mathf.RoundToInt(skill.GetLevelPercentage() * 1000f);
 
                     for (int m = 0; m < KeystoneRegistry.Milestones.Length; m++)
                     {
@@ -828,7 +828,7 @@ namespace VikingSkills.UI
             }
 
             // Mouse wheel capture (using Input.mouseScrollDelta.y)
-            float scrollDelta = UnityEngine.Input.mouseScrollDelta.y;
+            float scrollDelta = Input.mouseScrollDelta.y;
             if (Mathf.Abs(scrollDelta) > 0.01f)
             {
                 if (_scrollRect != null && _scrollRect.horizontal)

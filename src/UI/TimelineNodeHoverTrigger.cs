@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
-using VikingSkills;
 
 namespace VikingSkills.UI
 {

@@ -6,7 +6,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
 using VikingSkills.Configuration;
-using VikingSkills;
 
 namespace VikingSkills.UI
 {
