@@ -113,10 +113,10 @@ namespace VikingSkills.Keystones
         {
             if (player == null || player.m_customData == null) return null;
             string key = GetKey(skillType, milestone);
-            if (player.m_customData.TryGetValue(key, out string keyId))
+            if (player.m_customData.TryGetValue(key, out string storedId))
             {
-                if (!string.IsNullOrEmpty(keyId))
-                    return KeystoneRegistry.GetById(keyId);
+                if (!string.IsNullOrEmpty(storedId))
+                    return KeystoneRegistry.GetById(storedId);
             }
             return null;
         }
@@ -138,7 +138,7 @@ namespace VikingSkills.Keystones
         {
             if (player == null || player.m_customData == null) return false;
             string key = GetKey(skillType, milestone);
-            return player.m_customData.TryGetValue(key, out string keyId) && keyId == keystoneId;
+            return player.m_customData.TryGetValue(key, out string storedId) && storedId == keystoneId;
         }
 
         public static bool SelectKeystone(Player player, Skills.SkillType skillType, int milestone, string keystoneId)
