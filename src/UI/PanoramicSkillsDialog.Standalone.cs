@@ -110,8 +110,8 @@ namespace VikingSkills.UI
 
             _headerTitle = titleObj.GetComponent<TextMeshProUGUI>();
             if (valFont != null) _headerTitle.font = valFont;
-            string character = Localization.instance != null ? Localization.instance.Localize("$inventory_skills") : "SKILLS";
-            _headerTitle.text = "<b><color=#E5A93C>—  " + character.ToUpper() + "  —</color></b>";
+            string title = Localization.instance != null ? Localization.instance.Localize("$inventory_skills") : "SKILLS";
+            _headerTitle.text = "<b><color=#E5A93C>—  " + title.ToUpper() + "  —</color></b>";
             _headerTitle.fontSize = 17f;
             _headerTitle.alignment = TextAlignmentOptions.Center;
 
